@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using worker_rac.Classes;
 using worker_rac.Context;
 using worker_rac.Entity;
 
