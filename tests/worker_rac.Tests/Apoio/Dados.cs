@@ -1,0 +1,68 @@
+namespace worker_rac.Tests.Apoio
+{
+    /// <summary>
+    /// Dados de cada teste: o convênio "10" integrado ao RES Fenretix (API stand-in em 127.0.0.1:5081),
+    /// o template RAC, o contador NWA e os cadastros que as consultas juntam; e atendimentos OSM e HSP.
+    /// </summary>
+    public static class Dados
+    {
+        public const string TemplateRac = "rac-estruturada-v1";
+
+        public static void Base(string chaveApi = "chave-local-rac", int? contadorNwa = 0, string rspInter = "1",
+            string rspPeriod = "30", string rspPerdma = "D")
+        {
+            Banco.Recriar();
+            if (rspInter != null) Banco.Inserir("INI", new { INI_ING_COD = "SMART", INI_COD = "RSP_INTER", INI_VALOR = rspInter });
+            if (rspPeriod != null) Banco.Inserir("INI", new { INI_ING_COD = "SMART", INI_COD = "RSP_PERIOD", INI_VALOR = rspPeriod });
+            if (rspPerdma != null) Banco.Inserir("INI", new { INI_ING_COD = "SMART", INI_COD = "RSP_PERDMA", INI_VALOR = rspPerdma });
+            if (contadorNwa != null) Banco.Inserir("CNT", new { CNT_TIPO = "NWA", CNT_SERIE = 0, CNT_NUM = contadorNwa });
+
+            Convenio("10", "1");
+            Banco.Inserir("its", new { its_codigo = "RESFENRETIX", its_ativo = "S" });
+            Banco.Inserir("uin", new { uin_cod = 1, uin_its_cod = "RESFENRETIX", uin_gcc_cod = "1", uin_ativo = "S" });
+            foreach (var (config, valor) in new[] { ("URL_GENERICA", "http://127.0.0.1:5081/"), ("KEY", chaveApi),
+                ("CLIENT_KEY", "cliente"), ("CLIENT_SECRET", "segredo"), ("OID", "2.16.76.1"), ("RAC_ESTRUTURADA", "1") })
+                Banco.Inserir("pin", new { PIN_INT_COD = "RESFENRETIX", PIN_CONFIG = config, PIN_VALOR = valor, PIN_GR_SES = 0, PIN_DTHR_ALT = DateTime.Now, pin_gcc_cod = "1" });
+            Template(1, TemplateRac);
+
+            Banco.Inserir("emp", new { emp_cod = 1, EMP_CNES = "7654321" });
+            Banco.Inserir("str", new { str_cod = "S0", str_emp_cod = 1 });
+            Banco.Inserir("str", new { str_cod = "S1", str_str_cod = "S0" });
+            Banco.Inserir("HSP_PROCED", new { HSP_P_COD = "P1", hsp_p_cod_res = "01", HSP_P_DESCR = "Demanda espontânea" });
+        }
+
+        public static void Convenio(string codigo, string uin)
+        {
+            Banco.Inserir("CNV", new { CNV_COD = codigo, cnv_ind_guia_item = "S" });
+            Banco.Inserir("cnv_parm", new { cnv_p_cnv_cod = codigo, cnv_p_id = "INTEGRACAO_RES", cnv_p_valor = uin });
+        }
+
+        public static void Template(int versao, string id) =>
+            Banco.Inserir("TEMPLATE_FENRETIX", new { TP_PIN_INT_COD = "RESFENRETIX", TP_PIN_CONFIG = "RAC_ESTRUTURADA", TP_VERSAO = versao, TP_TEMPLATE = id, TP_DTHR = DateTime.Now });
+
+        public static void Paciente(int registro) =>
+            Banco.Inserir("PAC", new { PAC_REG = registro, PAC_NUMCPF = "1111111" + registro, PAC_ALT = 170.0, pac_peso = 70.0 });
+
+        /// <summary>Atendimento OSM assistencial com a ficha (FLE) no status dado.</summary>
+        public static void Osm(short serie, int numero, int paciente, DateTime data, string convenio = "10",
+            string statusFle = "X", string setor = "S1")
+        {
+            Banco.Inserir("OSM", new { OSM_SERIE = serie, OSM_NUM = numero, OSM_CNV = convenio, OSM_PAC = paciente, OSM_DTHR = data,
+                osm_atend = "ASS", osm_str = setor, osm_mod_assis = "01", osm_ind_urg = "N", osm_tiss_tipo_saida = "5",
+                OSM_CID_COD = "J18", osm_hsp_p_cod = "P1" });
+            Banco.Inserir("FLE", new { fle_osm_serie = serie, fle_osm_num = numero, FLE_STATUS = statusFle, fle_dthr_atendimento = data, fle_dthr_final = data.AddHours(1) });
+        }
+
+        /// <summary>Tratamento ambulatorial HSP ('T', 'AM').</summary>
+        public static void Hsp(int paciente, short numero, DateTime data, string tratInt = "T", string modalidade = "AM")
+        {
+            Banco.Inserir("HSP", new { HSP_PAC = paciente, HSP_NUM = numero, HSP_CNV = "10", HSP_DTHRE = data, hsp_dthra = data.AddHours(1),
+                hsp_trat_int = tratInt, hsp_modalidade = modalidade, hsp_str_cod = "S1", hsp_mod_ass = "01", hsp_tipo = "E",
+                hsp_hsp_p_cod = "P1", hsp_tpa = "M", hsp_tiss_tipo_saida = "5", hsp_mde = 20 });
+        }
+
+        public static void ResFenretix(int paciente, int numero, string status, short? osmSerie = null, int? osmNum = null, short? hsp = null) =>
+            Banco.Inserir("res_fenretix", new { rsp_pac = paciente, rsp_num = numero, rsp_hsp = hsp, rsp_osm_serie = osmSerie, rsp_osm_num = osmNum,
+                rsp_status = status, rsp_usr_login = "ALNORA", rsp_perfil = "R" });
+    }
+}
