@@ -18,7 +18,7 @@ namespace worker_rac.Tests
             Dados.Paciente(1001);
             Dados.Osm(1, 500, 1001, Ontem);
 
-            var saida = ProcessoWorker.Executar();
+            var saida = ProcessoWorker.Executar(s => s.Contains("Autenticação FHIR falhou"));
 
             Assert.Contains("Autenticação FHIR falhou cnv: 10, osmNum: 500", saida);
             var nwa = Banco.Linhas("SELECT NWA_DESCRICAO FROM nwa").Select(l => (string)l["NWA_DESCRICAO"]).ToList();
@@ -48,7 +48,7 @@ namespace worker_rac.Tests
             Dados.Paciente(1001);
             Dados.Osm(1, 500, 1001, Ontem);
 
-            var saida = ProcessoWorker.Executar();
+            var saida = ProcessoWorker.Executar(s => ProcessoWorker.Ocorrencias(s, "Registro não encontrado") >= 2);
 
             Assert.Contains("Registro não encontrado para cntTipo: NWA", saida);
             Assert.Equal(0, Banco.Contar("nwa"));

@@ -48,7 +48,7 @@ namespace worker_rac.Tests
             Dados.Osm(1, 540, 1001, DateTime.Now.AddDays(-40));
             Dados.Osm(1, 900, 1001, DateTime.Now.AddDays(-400));
 
-            ProcessoWorker.Executar(dataIni: diasDataIni == 0 ? "" : DateTime.Now.AddDays(-diasDataIni).ToString("yyyy-MM-dd"));
+            ProcessoWorker.Executar(enviados.Length > 0 ? _ => Banco.Contar("res_fenretix") >= enviados.Length : null, dataIni: diasDataIni == 0 ? "" : DateTime.Now.AddDays(-diasDataIni).ToString("yyyy-MM-dd"));
 
             Assert.Equal(enviados, Banco.Linhas("SELECT rsp_osm_num FROM res_fenretix ORDER BY rsp_osm_num").Select(l => (int)l["rsp_osm_num"]));
         }

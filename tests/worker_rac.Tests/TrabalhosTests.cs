@@ -44,9 +44,9 @@ namespace worker_rac.Tests
             Dados.Osm(1, 500, 1001, DateTime.Now.AddDays(-5));
             Dados.Osm(1, 501, 1001, DateTime.Now.AddDays(-15));
 
-            var saida = ProcessoWorker.Executar(tempoCiclo: "1", segundos: 12, pronto: _ => false);
+            var saida = ProcessoWorker.Executar(tempoCiclo: "1", segundos: 16, pronto: _ => false);
 
-            // RSP_INTER = 1 minuto: em 12 s só há o ciclo de 5 s após o início, mesmo com tempociclo 1 s.
+            // RSP_INTER = 1 minuto: em 16 s só há o ciclo de 5 s após o início, mesmo com tempociclo 1 s.
             Assert.Equal(1, ProcessoWorker.Ocorrencias(saida, ProcessoWorker.MarcaCiclo));
             var enviados = Banco.Linhas("SELECT rsp_osm_num FROM res_fenretix");
             Assert.Equal(500, Assert.Single(enviados)["rsp_osm_num"]);

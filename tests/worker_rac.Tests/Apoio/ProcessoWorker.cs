@@ -49,7 +49,7 @@ namespace worker_rac.Tests.Apoio
                 Thread.Sleep(250);
                 if (pronto != null) { lock (saida) if (pronto(saida.ToString())) break; continue; }
                 lock (saida) if (inicioCiclo == null && saida.ToString().Contains(MarcaCiclo)) inicioCiclo = relogio.Elapsed;
-                if (inicioCiclo != null && relogio.Elapsed - inicioCiclo > TimeSpan.FromSeconds(4)) break;
+                if (inicioCiclo != null && relogio.Elapsed - inicioCiclo > TimeSpan.FromSeconds(6)) break;
             }
             if (!processo.HasExited) processo.Kill(true);
             processo.WaitForExit();
