@@ -1,7 +1,6 @@
 // Stand-in do provider CData.EntityFrameworkCore.SAPHANA (CData, não servido aqui): o banco SAP HANA
 // do hospital não existe nesta máquina, então UseSAPHANA repassa ao MariaDB pelo Pomelo
 // (Pomelo.EntityFrameworkCore.MySql). Não é o provider real.
-using System.Data.Common;
 using Microsoft.Data.SqlClient;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata;
