@@ -58,13 +58,9 @@ namespace worker_rac.Tests
                 // As duas integrações rodam em paralelo e podem tirar o mesmo id do CNT; um ciclo curto
                 // (tempociclo, sem RSP_INTER) reenvia o que não foi registrado.
                 ProcessoWorker.Executar(_ => Banco.Contar("res_fenretix") >= 2, tempoCiclo: "2");
-                Assistencial = Variaveis("RAC - ASSISTENCIAL");
-                Ambulatorial = Variaveis("RAC - Ambulatorial");
+                Assistencial = Dados.Variaveis("RAC - ASSISTENCIAL");
+                Ambulatorial = Dados.Variaveis("RAC - Ambulatorial");
             }
-
-            private static JsonElement Variaveis(string descricao) =>
-                JsonDocument.Parse((string)Banco.Linhas("SELECT NWA_XML FROM nwa WHERE NWA_DESCRICAO = @d", ("@d", descricao))[0]["NWA_XML"])
-                    .RootElement.GetProperty("variables");
         }
 
         private readonly Ciclo ciclo;

@@ -18,10 +18,6 @@ namespace worker_rac.Tests
 
         private static bool Enviados(int quantidade) => Banco.Contar("res_fenretix") >= quantidade;
 
-        private static JsonElement Variaveis(string descricao) =>
-            JsonDocument.Parse((string)Banco.Linhas("SELECT NWA_XML FROM nwa WHERE NWA_DESCRICAO = @d", ("@d", descricao))[0]["NWA_XML"])
-                .RootElement.GetProperty("variables");
-
         [Fact]
         public void Trabalho1_IniciaPeloAppsettingsEIniEUsaOBancoDoIni()
         {
@@ -93,7 +89,7 @@ namespace worker_rac.Tests
 
             ProcessoWorker.Executar(_ => Enviados(1));
 
-            var variaveis = Variaveis("RAC - ASSISTENCIAL");
+            var variaveis = Dados.Variaveis("RAC - ASSISTENCIAL");
             Assert.Equal("377", variaveis.GetProperty("idAtendimentoSistemaOrigem").GetString());
             Assert.Equal("2.16.76.1", variaveis.GetProperty("oidSistemaOrigem").GetString());
             Assert.Equal("7654321", variaveis.GetProperty("cnesExecutor").GetString());
@@ -112,7 +108,7 @@ namespace worker_rac.Tests
 
             ProcessoWorker.Executar(_ => Enviados(1));
 
-            var variaveis = Variaveis("RAC - Ambulatorial");
+            var variaveis = Dados.Variaveis("RAC - Ambulatorial");
             Assert.Equal("10027", variaveis.GetProperty("idAtendimentoSistemaOrigem").GetString());
             Assert.Equal("11111111002", variaveis.GetProperty("cpfPaciente").GetString());
             var registro = Banco.Linhas("SELECT * FROM res_fenretix")[0];

@@ -1,3 +1,5 @@
+using System.Text.Json;
+
 namespace worker_rac.Tests.Apoio
 {
     /// <summary>
@@ -60,6 +62,11 @@ namespace worker_rac.Tests.Apoio
                 hsp_trat_int = tratInt, hsp_modalidade = modalidade, hsp_str_cod = "S1", hsp_mod_ass = "01", hsp_tipo = "E",
                 hsp_hsp_p_cod = "P1", hsp_tpa = "M", hsp_tiss_tipo_saida = "5", hsp_mde = 20 });
         }
+
+        /// <summary>As variáveis do RAC enviado, lidas de volta da linha de nwa com essa descrição.</summary>
+        public static JsonElement Variaveis(string descricao) =>
+            JsonDocument.Parse((string)Banco.Linhas("SELECT NWA_XML FROM nwa WHERE NWA_DESCRICAO = @d", ("@d", descricao))[0]["NWA_XML"])
+                .RootElement.GetProperty("variables");
 
         public static void ResFenretix(int paciente, int numero, string status, short? osmSerie = null, int? osmNum = null, short? hsp = null) =>
             Banco.Inserir("res_fenretix", new { rsp_pac = paciente, rsp_num = numero, rsp_hsp = hsp, rsp_osm_serie = osmSerie, rsp_osm_num = osmNum,
