@@ -40,16 +40,16 @@ namespace worker_rac
                 configuracaoIniWorker = await configService.ObterConfiguracoesWorkerAsync();
             }
 
-            // Only ini settings that are not the default get logged with their message and used
-            // for the period.
+            // A cycle from the ini table is used for the period; the fallback to appsettings is
+            // logged with its message.
             if(!configuracaoIniWorker.UsandoConfiguracaoPadrao)
             {
-                _logger.LogWarning(configuracaoIniWorker.MensagemConfiguracao);
                 // The ini value is read as minutes and turned into seconds for the timer period; 5
                 // becomes 300.
                 this.tempoCicloExecucao = configuracaoIniWorker.TempoCicloExecucao * 60 ; // convertendo para segundos
             } else 
             {
+                _logger.LogWarning(configuracaoIniWorker.MensagemConfiguracao);
                 // The appsettings value goes to the timer unchanged, so it is read as seconds. A
                 // missing or non-numeric key makes int.Parse throw here, before the timer exists,
                 // so no run is ever scheduled.

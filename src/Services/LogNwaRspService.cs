@@ -15,6 +15,7 @@ namespace worker_rac.Services
     {
         private readonly ILogger<FhirService> _logger;
         private readonly IServiceScopeFactory _serviceScopeFactory;
+        private static readonly object _travaRegistro = new object();
 
         public LogNwaRspService(ILogger<FhirService> logger, IServiceScopeFactory serviceScopeFactory)
         {
@@ -24,8 +25,9 @@ namespace worker_rac.Services
 
         /// <summary>
         /// Returns true only when both NWA rows were stored and the res_fenretix write reported
-        /// affected rows. A failed envio insert does not stop the retorno insert, so an orphan NWA
-        /// row can remain when this returns false.
+        /// affected rows. The whole recording runs under one lock shared by both integrations, so
+        /// two sends never take the same NWA id or rsp_num. A failed envio insert does not stop
+        /// the retorno insert.
         /// </summary>
         public bool GerarLogs(
             string descricaoEnvio,
@@ -41,52 +43,55 @@ namespace worker_rac.Services
             int pacReg,
             short? hspNum = null)
         {
-
-                //Gerar NWA para envio
-                int nwaEnvioId = GerarNwa(
-                            descricaoEnvio,
-                            conteudoEnvio);
-
-                //Gerar NWA para retorno
-                int nwaRetornoId = GerarNwa(
-                            descricaoRetorno,
-                            conteudoRetorno);
-            //Gerar RESFENRETIX
-            if (nwaEnvioId > 0 && nwaRetornoId > 0)
+            lock (_travaRegistro)
             {
-                // A non-null hspNum selects the outpatient path, keyed by patient and hspNum;
-                // otherwise the row is keyed by patient and exam order. Perfil is always "R" from
-                // here.
-                if (hspNum != null)
-                    return GerarResFenreTixAmbulatorial(
+
+                    //Gerar NWA para envio
+                    int nwaEnvioId = GerarNwa(
+                                descricaoEnvio,
+                                conteudoEnvio);
+
+                    //Gerar NWA para retorno
+                    int nwaRetornoId = GerarNwa(
+                                descricaoRetorno,
+                                conteudoRetorno);
+                //Gerar RESFENRETIX
+                if (nwaEnvioId > 0 && nwaRetornoId > 0)
+                {
+                    // A non-null hspNum selects the outpatient path, keyed by patient and hspNum;
+                    // otherwise the row is keyed by patient and exam order. Perfil is always "R" from
+                    // here.
+                    if (hspNum != null)
+                        return GerarResFenreTixAmbulatorial(
+                            pacReg,
+                            hspNum,
+                            null,
+                            null,
+                            null,
+                            nwaEnvioId,
+                            nwaRetornoId,
+                            mensagem,
+                            status,
+                            "R");
+
+                    return GerarResFenreTix(
                         pacReg,
-                        hspNum,
                         null,
                         null,
-                        null,
+                        osmSerie,
+                        osmNumero,
                         nwaEnvioId,
                         nwaRetornoId,
                         mensagem,
                         status,
-                        "R");
+                        "R"
+                        );
+                }
+                // Reached when either NWA id is 0, which GerarNwa and GerarProximoId both use to
+                // signal failure.
+                return false;
 
-                return GerarResFenreTix(
-                    pacReg,
-                    null,
-                    null,
-                    osmSerie,
-                    osmNumero,
-                    nwaEnvioId,
-                    nwaRetornoId,
-                    mensagem,
-                    status,
-                    "R"
-                    );
             }
-            // Reached when either NWA id is 0, which GerarNwa and GerarProximoId both use to
-            // signal failure.
-            return false;
-
         }
 
         /// <summary>
@@ -135,9 +140,8 @@ namespace worker_rac.Services
 
         /// <summary>
         /// Read-then-update counter: reads Numero for (Tipo, Serie), adds 1 and writes it back.
-        /// Example: stored 41 gives 42. There is no lock or transaction, so two concurrent callers
-        /// can read the same value and receive the same id. Returns 0 when no counter row exists or
-        /// on error.
+        /// Example: stored 41 gives 42. GerarLogs calls it under its lock. Returns 0 when no
+        /// counter row exists or on error.
         /// </summary>
         public int GerarProximoId(string cntTipo, int cntSerie)
         {
@@ -458,9 +462,8 @@ namespace worker_rac.Services
 
 
         /// <summary>
-        /// Next rsp_num for a patient is MAX(rsp_num)+1. Example: existing 1, 2 and 5 give 6. There
-        /// is no lock between this read and the insert, so concurrent writers for the same patient
-        /// can pick the same number.
+        /// Next rsp_num for a patient is MAX(rsp_num)+1. Example: existing 1, 2 and 5 give 6. The
+        /// read and the insert both run under the lock of GerarLogs.
         /// </summary>
         public int GerarProximoRspNum(int rspPac)
         {

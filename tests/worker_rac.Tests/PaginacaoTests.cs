@@ -12,11 +12,12 @@ namespace worker_rac.Tests
         public class Ciclo
         {
             public List<Dictionary<string, object>> Registros;
+            public List<int> Nwa;
 
             public Ciclo()
             {
                 var ontem = DateTime.Today.AddDays(-1).AddHours(10);
-                Dados.Base(rspInter: null);
+                Dados.Base();
                 Dados.Convenio("20", "0");
                 foreach (var paciente in new[] { 1001, 1002, 1003, 1004, 1005, 1006, 2001, 2002, 2003 })
                     Dados.Paciente(paciente);
@@ -33,11 +34,9 @@ namespace worker_rac.Tests
                 Dados.Hsp(2002, 2, ontem, modalidade: "IN");
                 Dados.Hsp(2003, 3, ontem);
 
-                // Ciclo curto (tempociclo, sem RSP_INTER): reenvia o que a disputa do CNT entre as duas
-                // integrações paralelas deixar sem registro; para no terceiro ciclo.
-                ProcessoWorker.Executar(s => ProcessoWorker.Ocorrencias(s, ProcessoWorker.MarcaCiclo) >= 3
-                    && Banco.Linhas("SELECT 1 FROM res_fenretix WHERE rsp_status = 'P'").Count >= 3, tempoCiclo: "2");
+                ProcessoWorker.Executar(_ => Banco.Linhas("SELECT 1 FROM res_fenretix WHERE rsp_nwa_id_envio IS NOT NULL").Count >= 3);
                 Registros = Banco.Linhas("SELECT * FROM res_fenretix ORDER BY rsp_pac, rsp_num");
+                Nwa = Banco.Linhas("SELECT NWA_ID FROM nwa ORDER BY NWA_ID").Select(n => (int)n["NWA_ID"]).ToList();
             }
         }
 
@@ -52,6 +51,11 @@ namespace worker_rac.Tests
         public void SoEnviaConvenioIntegradoComFichaXENaoEnviados()
         {
             Assert.Equal(new[] { 1005, 1006, 2003 }, PacientesEnviados());
+            // OSM e HSP do mesmo ciclo: cada linha de nwa é de um res_fenretix, sem id repetido.
+            var nomeados = ciclo.Registros.Where(r => r["rsp_nwa_id_envio"] != null)
+                .SelectMany(r => new[] { (int)r["rsp_nwa_id_envio"], (int)r["rsp_nwa_id_retorno"] }).Order();
+            Assert.Equal(Enumerable.Range(1, 6), ciclo.Nwa);
+            Assert.Equal(ciclo.Nwa, nomeados);
         }
 
         [Fact]

@@ -18,7 +18,7 @@ namespace worker_rac.Tests
             {
                 var ontem = DateTime.Today.AddDays(-1).AddHours(10);
                 var antes = ontem.AddDays(-3);
-                Dados.Base(rspInter: null);
+                Dados.Base();
                 Dados.Paciente(1001);
                 Dados.Paciente(1002);
                 Dados.Osm(1, 500, 1001, ontem);
@@ -55,9 +55,7 @@ namespace worker_rac.Tests
                 Banco.Inserir("smk", new { smk_tipo = "LAB", smk_cod = "HEM", smk_nome = "Hemograma" });
                 Banco.Inserir("pre", new { pre_smk_tipo = "LAB", pre_smk_cod = "HEM", pre_tab_cod = "T1", pre_cnv_descr = "Hemograma\r\ncompleto\t" });
 
-                // As duas integrações rodam em paralelo e podem tirar o mesmo id do CNT; um ciclo curto
-                // (tempociclo, sem RSP_INTER) reenvia o que não foi registrado.
-                ProcessoWorker.Executar(_ => Banco.Contar("res_fenretix") >= 2, tempoCiclo: "2");
+                ProcessoWorker.Executar(_ => Banco.Contar("res_fenretix") >= 2);
                 Assistencial = Dados.Variaveis("RAC - ASSISTENCIAL");
                 Ambulatorial = Dados.Variaveis("RAC - Ambulatorial");
             }

@@ -29,6 +29,7 @@ namespace worker_rac.Tests
 
             Assert.Contains("Realizando ... " + Banco.Servidor, saida);
             Assert.Contains("Worker rac iniciando...", saida);
+            Assert.DoesNotContain("[null]", saida);
             Assert.Equal(1, Banco.Contar("res_fenretix"));
         }
 
@@ -127,6 +128,7 @@ namespace worker_rac.Tests
             var saida = ProcessoWorker.Executar(s => ProcessoWorker.Ocorrencias(s, ProcessoWorker.MarcaCiclo) >= 3, tempoCiclo: "2");
 
             Assert.True(ProcessoWorker.Ocorrencias(saida, ProcessoWorker.MarcaCiclo) >= 3);
+            Assert.Contains("Usando configuração padrão do appsettings", saida);
             var nwa = Banco.Linhas("SELECT NWA_ID, NWA_DESCRICAO FROM nwa ORDER BY NWA_ID");
             Assert.Equal(new[] { 42, 43 }, nwa.Select(n => (int)n["NWA_ID"]));
             Assert.Equal(43, Banco.Linhas("SELECT CNT_NUM FROM CNT")[0]["CNT_NUM"]);
