@@ -19,6 +19,7 @@ namespace worker_rac
         private readonly IServiceScopeFactory _serviceScopeFactory;
         private int tempoCicloExecucao;
         private System.Threading.Timer _timer;
+        private readonly object _travaCiclo = new object();
         private ConfiguracaoIniWorker configuracaoIniWorker;
 
         public Worker(ILogger<Worker> logger, IServiceScopeFactory serviceScopeFactory)
@@ -58,9 +59,10 @@ namespace worker_rac
 
             // ExecuteAsync returns right after creating the timer, so the host sees the service as
             // started; all work runs on timer callbacks. The first run comes 5 seconds after
-            // start, then every tempoCicloExecucao seconds. The timer does not wait for a run to
-            // finish, so a run longer than the period can overlap the next one.
+            // start, then every tempoCicloExecucao seconds. A call that comes while a run is still
+            // going is skipped by DoWork, and the timer is released when the host stops.
             _timer = new Timer(DoWork, null, TimeSpan.FromSeconds(5), TimeSpan.FromSeconds(tempoCicloExecucao));
+            stoppingToken.Register(() => _timer.Dispose());
         }
 
         /// <summary>
@@ -72,13 +74,19 @@ namespace worker_rac
             using (var scope = _serviceScopeFactory.CreateScope())
             {
                 var templateService = scope.ServiceProvider.GetRequiredService<ITemplateService>();
-                // The start date and template id are computed once per run and shared by both
-                // integrations.
-                var dataInicial = CalcularDataInicial();
-                var templateId = templateService.BuscarIdTemplateRac();
 
                 try
                 {            
+                    // Ciclo anterior ainda em andamento: esta chamada é pulada, para não enviar os
+                    // mesmos registros duas vezes.
+                    if (!Monitor.TryEnter(_travaCiclo))
+                        return;
+
+                    // The start date and template id are computed once per run and shared by both
+                    // integrations.
+                    var dataInicial = CalcularDataInicial();
+                    var templateId = templateService.BuscarIdTemplateRac();
+
                     Console.WriteLine("Realizando Integração de RAC ...");
                     _logger.LogInformation("Worker Realizando Integração de RAC ...: {time}", DateTimeOffset.Now);
 
@@ -102,8 +110,13 @@ namespace worker_rac
                 {
                     
                     _logger.LogError(ex, "Falha ao enviar RAC Assistencial / Ambulatorial. Mensagem: {ErrorMessage}", ex.Message);
-                    // Rethrowing here happens on a timer thread, where nothing catches it.
-                    throw new ArgumentNullException( "Falha ao enviar RAC " + ex.Message);
+                    // Nothing is rethrown: on the timer thread it would end the process, and the
+                    // next cycle runs again.
+                }
+                finally
+                {
+                    if (Monitor.IsEntered(_travaCiclo))
+                        Monitor.Exit(_travaCiclo);
                 }
             }
         }  

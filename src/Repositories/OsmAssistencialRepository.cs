@@ -198,7 +198,7 @@ namespace worker_rac.Repositories
                                 ELSE 'unknown'
                             END statusDiagnostico,
                             CASE 
-                                WHEN (SELECT COUNT(DISTINCT PDG_2.PDG_STAT) FROM PDG PDG_2 WHERE PDG_2.PDG_PAC = PDG.PDG_PAC) > 0 THEN 'Problem List Item'
+                                WHEN (SELECT COUNT(DISTINCT PDG_2.PDG_STAT) FROM PDG PDG_2 WHERE PDG_2.PDG_PAC = PDG.PDG_PAC AND PDG_2.PDG_NUM <> PDG.PDG_NUM) > 0 THEN 'Problem List Item'
                                 ELSE 'Encounter Diagnosis'
                             END AS tipoDiagnostico,
                             DPD.dpd_descr observacaoDiagnostico,
@@ -377,7 +377,7 @@ namespace worker_rac.Repositories
                                          ELSE CTL.ctl_dthr_reg
                                     END dataHoraRegistroSinaisVitais,
                                     CTL.ctl_tas valorSinais, 
-                                    'Mm[Hg]' unidadeMedidaSinaisVitais,
+                                    'mm[Hg]' unidadeMedidaSinaisVitais,
                                     CASE 
                                         WHEN CTL.ctl_pos_alt_res_cod = 1 THEN 'LA11868-9'
                                         WHEN CTL.ctl_pos_alt_res_cod = 2 THEN 'LA11869-7'
@@ -405,7 +405,7 @@ namespace worker_rac.Repositories
                                          ELSE CTL.ctl_dthr_reg
                                     END dataHoraRegistroSinaisVitais,
                                     CTL.ctl_tad valorSinais, 
-                                    'Mm[Hg]' unidadeMedidaSinaisVitais,
+                                    'mm[Hg]' unidadeMedidaSinaisVitais,
                                     CASE 
                                         WHEN CTL.ctl_pos_alt_res_cod = 1 THEN 'LA11868-9'
                                         WHEN CTL.ctl_pos_alt_res_cod = 2 THEN 'LA11869-7'

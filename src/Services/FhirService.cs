@@ -17,7 +17,7 @@ namespace worker_rac.Services
     /// <summary>
     /// Client for the clinical records API. The token and its expiry are static, so every instance
     /// shares one cached login. The base URL in cfg is per instance, so templates can only be
-    /// fetched after Autenticar has loaded it.
+    /// fetched after Autenticar has loaded it; an instance without it logs in again.
     /// </summary>
     public class FhirService : IFhirService
     {
@@ -60,15 +60,15 @@ namespace worker_rac.Services
             _logger.LogInformation("AutenticarRAC");
 
             // Cache do Token JWT
-            if (!string.IsNullOrEmpty(_accessToken) && _tokenExpiration > DateTime.UtcNow.Add(ExpirationBuffer))
+            if (!string.IsNullOrEmpty(_accessToken) && _tokenExpiration > DateTime.UtcNow.Add(ExpirationBuffer) && !cfg.url.IsNullOrEmpty())
             {
                 _logger.LogInformation("Token JWT em cache ainda é válido. Pulando autenticação.");
                 return true; // Token ainda é válido, retorna sucesso
             }
 
             // On a cache hit this point is never reached, so cfg keeps the URL from an earlier
-            // load. A fresh instance that hits the cache is left with an empty URL for its later
-            // calls.
+            // load. A fresh instance, whose cfg has no URL yet, does not take the cached token: it
+            // loads its configuration and logs in here.
             var fenretixConnectDadosConexao = new FenretixConnect();
 
             // Carrega a configuração.
@@ -113,9 +113,8 @@ namespace worker_rac.Services
                 HttpResponseMessage response = _httpClient.Send(request);
 
                 string message = "Conectando";
-                // GetValues throws InvalidOperationException when the header is absent. That
-                // exception is not an HttpRequestException, so it escapes the catch below.
-                string value = response.Headers.GetValues("x-debug-id").FirstOrDefault();
+                // The debug header may be absent; the value is then null.
+                string value = response.Headers.TryGetValues("x-debug-id", out var debugIds) ? debugIds.FirstOrDefault() : null;
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -162,7 +161,7 @@ namespace worker_rac.Services
                     //Gerar Log Nwa
                     gerarNwaResFenreTixice(
                     "RAC - Erro Autenticar Api RES-Fenretix",
-                    response.StatusCode.ToString() + "'-'" + response.Content.ToString(),
+                    response.StatusCode.ToString() + "'-'" + responseBody,
                     "RAC - AUTENTICACAO - RETORNO",
                     responseBody,
                     urlAuth.ToString(),
@@ -212,8 +211,8 @@ namespace worker_rac.Services
                 HttpResponseMessage response = _httpClient.Send(request);
 
                 string message = "Conectando";
-                // Throws when the response lacks x-debug-id. That exception is outside the catch.
-                string value = response.Headers.GetValues("x-debug-id").FirstOrDefault();
+                // The debug header may be absent; the value is then null.
+                string value = response.Headers.TryGetValues("x-debug-id", out var debugIds) ? debugIds.FirstOrDefault() : null;
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -284,7 +283,7 @@ namespace worker_rac.Services
                 HttpResponseMessage response = _httpClient.Send(request);
 
                 string message = "Conectando";
-                string value = response.Headers.GetValues("x-debug-id").FirstOrDefault();
+                string value = response.Headers.TryGetValues("x-debug-id", out var debugIds) ? debugIds.FirstOrDefault() : null;
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -341,7 +340,7 @@ namespace worker_rac.Services
             {
                 HttpResponseMessage response = _httpClient.Send(request);
 
-                string value = response.Headers.GetValues("x-debug-id").FirstOrDefault();
+                string value = response.Headers.TryGetValues("x-debug-id", out var debugIds) ? debugIds.FirstOrDefault() : null;
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -442,7 +441,7 @@ namespace worker_rac.Services
             {
                 HttpResponseMessage response = _httpClient.Send(request);
 
-                string value = response.Headers.GetValues("x-debug-id").FirstOrDefault();
+                string value = response.Headers.TryGetValues("x-debug-id", out var debugIds) ? debugIds.FirstOrDefault() : null;
 
                 if (response.IsSuccessStatusCode)
                 {

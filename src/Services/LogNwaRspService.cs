@@ -110,6 +110,9 @@ namespace worker_rac.Services
                     // The counter is advanced and saved in its own scope before this insert. If
                     // the insert below fails, that number is consumed and never reused.
                     int proximoId = GerarProximoId("NWA", 0);
+                    // Sem id do contador nada é inserido.
+                    if (proximoId == 0)
+                        return 0;
                     var novoRegistro = new Entity.Nwa
                     {
                         NwaId = proximoId,
@@ -123,8 +126,6 @@ namespace worker_rac.Services
                     // Persiste as alterações no banco
                     cntDb.SaveChanges();
 
-                    // If GerarProximoId returned 0, an insert with id 0 was still attempted; a
-                    // success here would return 0, which callers read as failure.
                     return proximoId;
                 }
             }
@@ -225,9 +226,8 @@ namespace worker_rac.Services
                         r.RspOsmSerie == osmSerie &&
                         r.RspOsmNum == osmNumero);
 
-                    // In SQL, "= @param" with a NULL parameter matches no row, while the LINQ
-                    // check above can treat null as equal. A null osmSerie or osmNumero can
-                    // therefore pass this check and then update 0 rows, returning false.
+                    // The LINQ check above treats null as equal to NULL, so the UPDATE below
+                    // matches a NULL osmSerie or osmNumero the same way.
                     if (existe)
                     {
                         // Atualizar o registro existente
@@ -242,8 +242,8 @@ namespace worker_rac.Services
                           rsp_usr_login = 'ALNORA',
                           rsp_perfil = @perfil
                       WHERE rsp_pac = @rspPac 
-                        AND rsp_osm_serie = @osmSerie 
-                        AND rsp_osm_num = @osmNumero";
+                        AND (rsp_osm_serie = @osmSerie OR (rsp_osm_serie IS NULL AND @osmSerie IS NULL)) 
+                        AND (rsp_osm_num = @osmNumero OR (rsp_osm_num IS NULL AND @osmNumero IS NULL))";
 
                         // Every nullable argument is mapped to DBNull.Value, because SqlParameter
                         // with a C# null is not sent as SQL NULL.
@@ -277,8 +277,7 @@ namespace worker_rac.Services
                         // Gerar o próximo rsp_num para o rsp_pac
                         int novoRspNum = GerarProximoRspNum(rspPac);
 
-                        // GerarProximoRspNum returns 1 even on error, so this guard only catches
-                        // non-positive values.
+                        // GerarProximoRspNum returns 0 on error.
                         if (novoRspNum <= 0)
                         {
                             _logger.LogError($"Falha ao gerar próximo rsp_num para rsp_pac: {rspPac}");
@@ -360,8 +359,8 @@ namespace worker_rac.Services
                         r.RspPac == rspPac &&
                         r.RspHsp == rspHsp);
 
-                    // The same NULL mismatch applies to rspHsp. GerarLogs only comes here with a
-                    // non-null hspNum.
+                    // The UPDATE below matches a NULL rspHsp the same way. GerarLogs only comes
+                    // here with a non-null hspNum.
                     if (existe)
                     {
                         // Atualizar o registro existente
@@ -376,7 +375,7 @@ namespace worker_rac.Services
                           rsp_usr_login = 'ALNORA',
                           rsp_perfil = @perfil
                       WHERE rsp_pac = @rspPac 
-                        AND rsp_hsp = @rspHsp";
+                        AND (rsp_hsp = @rspHsp OR (rsp_hsp IS NULL AND @rspHsp IS NULL))";
 
                         int linhasAfetadas = resFenreTixDb.Database.ExecuteSqlRaw(sql,
                             new SqlParameter("@dataHoraAtual", dataHoraAtual),
@@ -499,8 +498,6 @@ namespace worker_rac.Services
                     // Logar o sucesso na geração do próximo rsp_num
                     _logger.LogInformation($"Próximo rsp_num gerado: {proximoRspNum} para rsp_pac: {rspPac}");
 
-                    // The catch below also returns 1, so a query error can produce a duplicate
-                    // rsp_num rather than a failure.
                     return proximoRspNum;
                 }
                 catch (Exception ex)
@@ -508,8 +505,8 @@ namespace worker_rac.Services
                     // Logar todas as exceções
                     _logger.LogError($"Erro em GerarProximoRspNum para rsp_pac: {rspPac}. Exceção: {ex.Message}");
 
-                    // Retornar 1 em caso de erro
-                    return 1;
+                    // Retornar 0 em caso de erro
+                    return 0;
                 }
             }
         }

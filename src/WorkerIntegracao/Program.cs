@@ -225,9 +225,10 @@ namespace WorkerIntegracao
         {
             // Reads appsettings.json from the process's current directory, not from the
             // executable's folder. The file is required, so a missing file throws when this class
-            // is first touched. For a Windows service those two folders can differ.
+            // is first touched. A Windows service starts in the system folder, so it reads the
+            // file from the executable's folder.
             AppSetting = new ConfigurationBuilder()
-            .SetBasePath(Directory.GetCurrentDirectory())
+            .SetBasePath(Microsoft.Extensions.Hosting.WindowsServices.WindowsServiceHelpers.IsWindowsService() ? AppContext.BaseDirectory : Directory.GetCurrentDirectory())
             .AddJsonFile(path: "appsettings.json")
             .Build();
         }

@@ -56,6 +56,23 @@ namespace worker_rac.Tests
         }
 
         [Fact]
+        public void RespostaSemXDebugIdENovaInstanciaComTokenEmCache()
+        {
+            Dados.Base();
+            var fhir = ServicoFhir.Criar(new HttpClient(new ServicoFhir.SemXDebugId()));
+
+            Assert.True(fhir.Autenticar("10"));
+            Assert.Contains(Dados.TemplateRac, fhir.BuscaTemplates());
+            Assert.Equal("", fhir.ExecutaTemplateAssistencial(Dados.TemplateRac, new worker_rac.Modelo.OsmAssitencialFenretixEnvio(), 1, 500, 1001));
+            Assert.Equal("E", Assert.Single(Registros())["rsp_status"]);
+
+            // Uma instância nova, com o token estático já em cache, carrega a própria URL.
+            var nova = ServicoFhir.Criar();
+            Assert.True(nova.Autenticar("10"));
+            Assert.Contains(Dados.TemplateRac, nova.BuscaTemplates());
+        }
+
+        [Fact]
         public void RspNumContaPorPaciente()
         {
             Dados.Base();

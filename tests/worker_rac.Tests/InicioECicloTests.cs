@@ -34,6 +34,35 @@ namespace worker_rac.Tests
             Assert.DoesNotContain(ProcessoWorker.MarcaCiclo, saida);
         }
 
+        [Fact]
+        public void FalhaNumCicloNaoEncerraOWorker()
+        {
+            Dados.Base(rspInter: null);
+            Banco.Executar("DROP TABLE FLE");
+
+            var saida = ProcessoWorker.Executar(s => ProcessoWorker.Ocorrencias(s, ProcessoWorker.MarcaCiclo) >= 2, tempoCiclo: "1");
+
+            Assert.Contains("Falha ao enviar RAC Assistencial / Ambulatorial", saida);
+            Assert.True(ProcessoWorker.Ocorrencias(saida, ProcessoWorker.MarcaCiclo) >= 2);
+        }
+
+        [Fact]
+        public void CicloMaisLongoQueOPeriodoNaoReenvia()
+        {
+            Dados.Base(rspInter: null);
+            for (var numero = 1; numero <= 30; numero++)
+            {
+                Dados.Paciente(1000 + numero);
+                Dados.Osm(1, numero, 1000 + numero, Ontem);
+            }
+
+            // Ciclo de 1 s, menor que o tempo de enviar os 30: as chamadas do timer durante o envio são puladas.
+            var saida = ProcessoWorker.Executar(_ => Banco.Contar("res_fenretix") >= 30, segundos: 60, tempoCiclo: "1");
+
+            Assert.Equal(1, ProcessoWorker.Ocorrencias(saida, "Processando lote"));
+            Assert.Equal(60, Banco.Contar("nwa"));
+        }
+
         [Theory]
         [InlineData("2", "M", 0, new[] { 540 })]
         [InlineData("2", "a", 0, new[] { 540, 900 })]

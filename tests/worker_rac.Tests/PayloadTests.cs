@@ -87,6 +87,8 @@ namespace worker_rac.Tests
         public void ConjuntosAssistenciaisSoDoDiaDoAtendimento()
         {
             Assert.Equal(4, ciclo.Assistencial.GetProperty("condicoesClinicas").GetArrayLength());
+            // Com outros diagnósticos do paciente, cada um é item da lista de problemas.
+            Assert.All(Valores("condicoesClinicas", "tipoDiagnostico"), t => Assert.Equal("Problem List Item", t));
             // Altura e peso vêm do PAC na linha de CTL do dia; a temperatura de outro dia fica de fora.
             Assert.Equal(new[] { "170", "70", "36.5" }, Valores("sinaisVitais", "valorSinais"));
         }

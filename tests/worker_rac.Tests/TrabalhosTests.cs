@@ -1,10 +1,4 @@
 using System.Text.Json;
-using Microsoft.EntityFrameworkCore;
-using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.Logging.Abstractions;
-using CData.EntityFrameworkCore.SAPHANA;
-using worker_rac.Context;
-using worker_rac.Services;
 using worker_rac.Tests.Apoio;
 
 namespace worker_rac.Tests
@@ -87,10 +81,12 @@ namespace worker_rac.Tests
             Dados.Base();
             Dados.Paciente(1001);
             Dados.Osm(3, 77, 1001, Ontem);
+            Dados.DiagnosticoEPressao(1001, 0, Ontem);
 
             ProcessoWorker.Executar(_ => Enviados(1));
 
             var variaveis = Dados.Variaveis("RAC - ASSISTENCIAL");
+            Dados.AssertDiagnosticoDoAtendimentoEPressaoEmMmHg(variaveis);
             Assert.Equal("377", variaveis.GetProperty("idAtendimentoSistemaOrigem").GetString());
             Assert.Equal("2.16.76.1", variaveis.GetProperty("oidSistemaOrigem").GetString());
             Assert.Equal("7654321", variaveis.GetProperty("cnesExecutor").GetString());
@@ -106,10 +102,12 @@ namespace worker_rac.Tests
             Dados.Base();
             Dados.Paciente(1002);
             Dados.Hsp(1002, 7, Ontem);
+            Dados.DiagnosticoEPressao(1002, 7, Ontem);
 
             ProcessoWorker.Executar(_ => Enviados(1));
 
             var variaveis = Dados.Variaveis("RAC - Ambulatorial");
+            Dados.AssertDiagnosticoDoAtendimentoEPressaoEmMmHg(variaveis);
             Assert.Equal("10027", variaveis.GetProperty("idAtendimentoSistemaOrigem").GetString());
             Assert.Equal("11111111002", variaveis.GetProperty("cpfPaciente").GetString());
             var registro = Banco.Linhas("SELECT * FROM res_fenretix")[0];
@@ -140,15 +138,7 @@ namespace worker_rac.Tests
         public void Trabalho8_BuscaTemplatesPorNomeESuasVariaveis()
         {
             Dados.Base();
-            var servicos = new ServiceCollection();
-            var conexao = new Microsoft.Data.SqlClient.SqlConnectionStringBuilder
-            {
-                DataSource = Banco.Servidor, UserID = Banco.Usuario, Password = Banco.Senha, InitialCatalog = Banco.Nome
-            };
-            servicos.AddDbContext<FenretixConnectDb>(o => o.UseSAPHANA(conexao.ConnectionString));
-            var escopos = servicos.BuildServiceProvider().GetRequiredService<IServiceScopeFactory>();
-            var fhir = new FhirService(NullLogger<FhirService>.Instance, escopos, new HttpClient(),
-                new LogNwaRspService(NullLogger<FhirService>.Instance, escopos));
+            var fhir = ServicoFhir.Criar();
 
             Assert.True(fhir.Autenticar("10"));
             var id = fhir.RetornaIdTemplate(fhir.BuscaTemplates(), "rac_estruturada");

@@ -68,6 +68,24 @@ namespace worker_rac.Tests.Apoio
             JsonDocument.Parse((string)Banco.Linhas("SELECT NWA_XML FROM nwa WHERE NWA_DESCRICAO = @d", ("@d", descricao))[0]["NWA_XML"])
                 .RootElement.GetProperty("variables");
 
+        /// <summary>O único diagnóstico do paciente e uma pressão arterial, no atendimento (HSP, ou 0 para o OSM).</summary>
+        public static void DiagnosticoEPressao(int paciente, short hsp, DateTime data)
+        {
+            Banco.Inserir("CID", new { CID_COD = "J18", CID_TIP = "X", CID_NOME = "Pneumonia" });
+            Banco.Inserir("PDG", new { PDG_PAC = paciente, PDG_NUM = 1, PDG_CID = "J18", PDG_TIP = "X", PDG_STAT = "A", pdg_principal = "N",
+                pdg_pri = 1, pdg_dthr_reg = data, PDG_HSP = hsp });
+            Banco.Inserir("CTL", new { CTL_PAC = paciente, CTL_HSP = hsp, CTL_DTHR = data, ctl_dthr_reg = data, ctl_tas = 120.0, ctl_tad = 80.0 });
+        }
+
+        public static void AssertDiagnosticoDoAtendimentoEPressaoEmMmHg(JsonElement variaveis)
+        {
+            var diagnostico = Xunit.Assert.Single(variaveis.GetProperty("condicoesClinicas").EnumerateArray());
+            Xunit.Assert.Equal("Encounter Diagnosis", diagnostico.GetProperty("tipoDiagnostico").GetString());
+            var pressoes = variaveis.GetProperty("sinaisVitais").EnumerateArray()
+                .Where(s => s.GetProperty("codigoLoincSinaisVitais").GetString() is "8480-6" or "8462-4");
+            Xunit.Assert.Equal(new[] { "mm[Hg]", "mm[Hg]" }, pressoes.Select(s => s.GetProperty("unidadeMedidaSinaisVitais").GetString()));
+        }
+
         public static void ResFenretix(int paciente, int numero, string status, short? osmSerie = null, int? osmNum = null, short? hsp = null) =>
             Banco.Inserir("res_fenretix", new { rsp_pac = paciente, rsp_num = numero, rsp_hsp = hsp, rsp_osm_serie = osmSerie, rsp_osm_num = osmNum,
                 rsp_status = status, rsp_usr_login = "ALNORA", rsp_perfil = "R" });
