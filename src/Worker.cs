@@ -110,8 +110,8 @@ namespace worker_rac
                 {
                     
                     _logger.LogError(ex, "Falha ao enviar RAC Assistencial / Ambulatorial. Mensagem: {ErrorMessage}", ex.Message);
-                    // Nothing is rethrown: on the timer thread it would end the process, and the
-                    // next cycle runs again.
+                    // Nothing is rethrown: on the timer thread that would end the process. The
+                    // next cycle runs as scheduled.
                 }
                 finally
                 {
