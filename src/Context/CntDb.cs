@@ -1,5 +1,5 @@
 using Microsoft.EntityFrameworkCore;
-using worker_rac.Entity.worker_rac.Entity;
+using worker_rac.Entity;
 
 namespace worker_rac.Context;
 

@@ -6,7 +6,6 @@ using worker_rac.Context;
 using worker_rac.DTOs;
 using worker_rac.Entity;
 using worker_rac.Modelo;
-using worker_rac.Entity.worker_rac.Entity;
 
 namespace worker_rac.Entity
 {

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel.DataAnnotations.Schema;
-using worker_rac.Entity.worker_rac.Entity;
 
 namespace worker_rac.Entity
 {

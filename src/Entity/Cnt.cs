@@ -1,7 +1,7 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 
-namespace worker_rac.Entity.worker_rac.Entity
+namespace worker_rac.Entity
 {
     /// <summary>
     /// Sequence counter table keyed by series and document type.
