@@ -7,7 +7,7 @@ namespace worker_rac.Entity
     /// Laboratory result row from raw SQL. The camelCase columns must be returned as query aliases
     /// with these exact names.
     /// </summary>
-    public class ResultadoLaboratrio
+    public class ResultadoLaboratorio
     {
         [Column("smm_str")]
         public string SmmStr { get; set; }
