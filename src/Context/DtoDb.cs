@@ -42,7 +42,7 @@ namespace worker_rac.Context
         public DbSet<ProfissionaisAmbulatorialFenretixDTO> ProfissionaisAmbulatorialDTOs { get; set; }
 
         // ASSISTENCIAL E AMBULATORIAL
-        public DbSet<ProfissionaisAssistencialFenretixDTO> ProfissionaiProfissionaisAssistencialFenretixDTOsAmbulatorialDTOs { get; set; }
+        public DbSet<ProfissionaisAssistencialFenretixDTO> ProfissionaisAssistencialFenretixDTOs { get; set; }
 
 
         /// <summary>

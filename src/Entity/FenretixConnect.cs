@@ -33,10 +33,10 @@ namespace worker_rac.Entity
             {
                 // 🔹 Cria o escopo manualmente para resolver dependências
                 using var scope = serviceScopeFactory.CreateScope();
-                var _context = scope.ServiceProvider.GetRequiredService<FenretixConnectDb>();
+                var context = scope.ServiceProvider.GetRequiredService<FenretixConnectDb>();
 
                 // 🔹 Busca o UIN_COD na CNV_PARM
-                var uinParam = await _context.FenretixConnect
+                var uinParam = await context.FenretixConnect
                   .FromSqlRaw(@"SELECT 
                                         cnv_p_valor valor,  -- Alias para match com a propriedade
                                         '' config,          -- Propriedade extra para evitar erro
@@ -59,7 +59,7 @@ namespace worker_rac.Entity
 
 
                 // Only rows whose uin and its are both active ('S') contribute settings.
-                var fenretixConnects = await _context.FenretixConnect
+                var fenretixConnects = await context.FenretixConnect
                      .FromSqlRaw(@"SELECT pin.pin_config     config, 
                                              pin.pin_valor      valor,
                                              pin.pin_int_cod    its_codigo

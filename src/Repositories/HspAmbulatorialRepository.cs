@@ -304,7 +304,7 @@ namespace worker_rac.Repositories
             // All UNION ALL branches must return the same seven columns, in the same order and
             // with compatible types. Adding a measure means copying a whole branch, and the same
             // two parameters are reused by every branch.
-            var sinaisVitas = await _context.Set<SinalVitalAmbulatorialFenretixDTO>()
+            var sinaisVitais = await _context.Set<SinalVitalAmbulatorialFenretixDTO>()
                 .FromSqlRaw(@"-- -- 1. Altura (8302-2)
                                         SELECT
                                             'final' statusSinaisVitais,
@@ -554,7 +554,7 @@ namespace worker_rac.Repositories
                     hspPac)
                 .ToListAsync();
 
-            return sinaisVitas;
+            return sinaisVitais;
         }
         /// <summary>
         /// Allergies are matched to the encounter only through the patient. Every active allergy

@@ -13,11 +13,11 @@ namespace worker_rac.Services
     /// </summary>
     public class LogNwaRspService : ILogNwaRspService
     {
-        private readonly ILogger<FhirService> _logger;
+        private readonly ILogger<LogNwaRspService> _logger;
         private readonly IServiceScopeFactory _serviceScopeFactory;
         private static readonly object _travaRegistro = new object();
 
-        public LogNwaRspService(ILogger<FhirService> logger, IServiceScopeFactory serviceScopeFactory)
+        public LogNwaRspService(ILogger<LogNwaRspService> logger, IServiceScopeFactory serviceScopeFactory)
         {
             _logger = logger;
             _serviceScopeFactory = serviceScopeFactory;
@@ -106,7 +106,7 @@ namespace worker_rac.Services
             {
                 using (var scope = _serviceScopeFactory.CreateScope())
                 {
-                    var cntDb = scope.ServiceProvider.GetRequiredService<NwaDb>();
+                    var nwaDb = scope.ServiceProvider.GetRequiredService<NwaDb>();
                     // The counter is advanced and saved in its own scope before this insert. If
                     // the insert below fails, that number is consumed and never reused.
                     int proximoId = GerarProximoId("NWA", 0);
@@ -121,10 +121,10 @@ namespace worker_rac.Services
                     };
 
                     // Adiciona o novo registro ao DbSet
-                    cntDb.Nwa.Add(novoRegistro);
+                    nwaDb.Nwa.Add(novoRegistro);
 
                     // Persiste as alterações no banco
-                    cntDb.SaveChanges();
+                    nwaDb.SaveChanges();
 
                     return proximoId;
                 }

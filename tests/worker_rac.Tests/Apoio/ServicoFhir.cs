@@ -26,7 +26,7 @@ namespace worker_rac.Tests.Apoio
             servicos.AddDbContext<ResFenreTixDb>(o => o.UseSAPHANA(conexao));
             var escopos = servicos.BuildServiceProvider().GetRequiredService<IServiceScopeFactory>();
             return new FhirService(NullLogger<FhirService>.Instance, escopos, httpClient ?? new HttpClient(),
-                new LogNwaRspService(NullLogger<FhirService>.Instance, escopos));
+                new LogNwaRspService(NullLogger<LogNwaRspService>.Instance, escopos));
         }
 
         /// <summary>Tira o cabeçalho x-debug-id das respostas da API.</summary>
