@@ -307,7 +307,7 @@ namespace worker_rac
 
             // The returned text is not used here. Success or failure reporting is left to the FHIR
             // service.
-            string xmlEnviado = fhirService.ExecutaTemplateAssistencial(idTemplate, osmAssistencialFenretixEnvio, 
+            fhirService.ExecutaTemplateAssistencial(idTemplate, osmAssistencialFenretixEnvio, 
                 rOsmAssistencial.osmSerie, rOsmAssistencial.osmNum, rOsmAssistencial.osmPac);
         }
 
@@ -458,7 +458,7 @@ namespace worker_rac
             hspAmbulatorialFenretixEnvio.sendToCallbackUrl = false;
             hspAmbulatorialFenretixEnvio.callbackUrl = "https://callback.example";
 
-            string xmlEnviado = fhirService.ExecutaTemplateAmbulatorial(idTemplate, hspAmbulatorialFenretixEnvio, 
+            fhirService.ExecutaTemplateAmbulatorial(idTemplate, hspAmbulatorialFenretixEnvio, 
                 rHspAmbulatorial.hspNum, rHspAmbulatorial.hspPac);
         }
         

@@ -24,7 +24,7 @@ namespace worker_rac.Services
         private readonly ILogger<FhirService> _logger;
         private readonly IServiceScopeFactory _serviceScopeFactory;
         private readonly HttpClient _httpClient;
-        private readonly ILogNwaRspService _logNwaLwlService;
+        private readonly ILogNwaRspService _logNwaRspService;
 
 
         /// <summary>
@@ -43,12 +43,12 @@ namespace worker_rac.Services
 
         private readonly Autenticacao cfg = new Autenticacao();
 
-        public FhirService(ILogger<FhirService> logger, IServiceScopeFactory serviceScopeFactory, HttpClient httpClient, ILogNwaRspService logNwaLwlService)
+        public FhirService(ILogger<FhirService> logger, IServiceScopeFactory serviceScopeFactory, HttpClient httpClient, ILogNwaRspService logNwaRspService)
         {
             _logger = logger;
             _serviceScopeFactory = serviceScopeFactory;
             _httpClient = httpClient;
-            _logNwaLwlService = logNwaLwlService;
+            _logNwaRspService = logNwaRspService;
         }
 
         /// <summary>
@@ -112,7 +112,6 @@ namespace worker_rac.Services
 
                 HttpResponseMessage response = _httpClient.Send(request);
 
-                string message = "Conectando";
                 // The debug header may be absent; the value is then null.
                 string value = response.Headers.TryGetValues("x-debug-id", out var debugIds) ? debugIds.FirstOrDefault() : null;
 
@@ -164,7 +163,7 @@ namespace worker_rac.Services
                     response.StatusCode.ToString() + "'-'" + responseBody,
                     "RAC - AUTENTICACAO - RETORNO",
                     responseBody,
-                    urlAuth.ToString(),
+                    urlAuth,
                     "INTEGRACAO FenreTixice WORKER RAC ",
                     0,
                     0,
@@ -210,7 +209,6 @@ namespace worker_rac.Services
             {
                 HttpResponseMessage response = _httpClient.Send(request);
 
-                string message = "Conectando";
                 // The debug header may be absent; the value is then null.
                 string value = response.Headers.TryGetValues("x-debug-id", out var debugIds) ? debugIds.FirstOrDefault() : null;
 
@@ -282,7 +280,6 @@ namespace worker_rac.Services
             {
                 HttpResponseMessage response = _httpClient.Send(request);
 
-                string message = "Conectando";
                 string value = response.Headers.TryGetValues("x-debug-id", out var debugIds) ? debugIds.FirstOrDefault() : null;
 
                 if (response.IsSuccessStatusCode)
@@ -353,7 +350,7 @@ namespace worker_rac.Services
                     json,
                     "RAC - ASSISTENCIAL - RETORNO",
                     response.Content.ReadAsStringAsync().GetAwaiter().GetResult(),
-                    urlTemplates.ToString(),
+                    urlTemplates,
                     "INTEGRACAO FenreTixice WORKER RAC ASSISTENCIAL",
                     osmSerie,
                     osmNumero,
@@ -392,7 +389,7 @@ namespace worker_rac.Services
                     json,
                     "RAC - ASSISTENCIAL - RETORNO",
                     responseBody,
-                    urlTemplates.ToString(),
+                    urlTemplates,
                     "INTEGRACAO FenreTixice WORKER RAC ASSISTENCIAL",
                     osmSerie,
                     osmNumero,
@@ -446,14 +443,14 @@ namespace worker_rac.Services
                 if (response.IsSuccessStatusCode)
                 {
                     _logger.LogInformation("Templates recuperados com sucesso para: " + urlTemplates);
-                    string responseResultRacAssistencial = response.Content.ReadAsStringAsync().Result;
+                    string responseResultRacAmbulatorial = response.Content.ReadAsStringAsync().Result;
 
                     gerarNwaResFenreTixice(
                     "RAC - Ambulatorial",
                     json,
                     "RAC - Ambulatorial - RETORNO",
                     response.Content.ReadAsStringAsync().GetAwaiter().GetResult(),
-                    urlTemplates.ToString(),
+                    urlTemplates,
                     "INTEGRACAO FenreTixice WORKER RAC Ambulatorial",
                     null,
                     null,
@@ -463,7 +460,7 @@ namespace worker_rac.Services
                     hspNum
                     );
 
-                    return responseResultRacAssistencial;
+                    return responseResultRacAmbulatorial;
                 }
                 else
                 {
@@ -492,7 +489,7 @@ namespace worker_rac.Services
                     json,
                     "RAC - Ambulatorial - RETORNO",
                     responseBody,
-                    urlTemplates.ToString(),
+                    urlTemplates,
                     "INTEGRACAO FenreTixice WORKER RAC Ambulatorial",
                     null,
                     null,
@@ -567,7 +564,7 @@ namespace worker_rac.Services
         {
             try
             {
-                _logNwaLwlService.GerarLogs(
+                _logNwaRspService.GerarLogs(
                     descricaoEnvio,
                     conteudoEnvio,
                     descricaoRetorno,
