@@ -223,10 +223,9 @@ namespace WorkerIntegracao
         public static IConfiguration AppSetting { get; }
         static GerenciadorConfiguracoes()
         {
-            // Reads appsettings.json from the process's current directory, not from the
-            // executable's folder. The file is required, so a missing file throws when this class
-            // is first touched. A Windows service starts in the system folder, so it reads the
-            // file from the executable's folder.
+            // Reads appsettings.json from the process's current directory; a Windows service, which
+            // starts in the system folder, reads it from the executable's folder. The file is
+            // required, so a missing file throws when this class is first touched.
             AppSetting = new ConfigurationBuilder()
             .SetBasePath(Microsoft.Extensions.Hosting.WindowsServices.WindowsServiceHelpers.IsWindowsService() ? AppContext.BaseDirectory : Directory.GetCurrentDirectory())
             .AddJsonFile(path: "appsettings.json")
